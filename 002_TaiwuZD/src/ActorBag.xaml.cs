@@ -237,6 +237,11 @@ namespace TaiwuZD
 			Mod.RepairSword();
 		}
 
+		private void lvItemPowerType_SelectionChanged(object sender, SelectionChangedEventArgs e)
+		{
+			(this.FindResource("ItemPowerSource") as CollectionViewSource)?.View?.Refresh();
+		}
+
 		private void lvAtttt_SelectionChanged(object sender, SelectionChangedEventArgs e)
 		{
 			if (lvAtt.SelectedIndex != -1)

@@ -52,10 +52,10 @@ namespace TaiwuZD
         private void ListView_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
             // Several list views can share this handler through routed selection events; e.Source
-            // picks the one that raised the event, and a source that is not a ListView leaves the
-            // boxes unchanged.
+            // picks the one that raised the event, and a source that is not a ListView, or one whose
+            // selection was cleared (as when the actor changes), leaves the boxes unchanged.
             ListView sourceListView = e.Source as ListView;
-            if (sourceListView != null)
+            if (sourceListView?.SelectedItem != null)
             {
                 // Each row is a KeyValuePair<int, string>; the key fills tb1 and the value fills
                 // tb2, ready for Button_Click. For example, row {12, "30"} sets tb1 to 12 and tb2

@@ -68,6 +68,7 @@ namespace TaiwuZD
             // The owned list reuses the same filter, so it is narrowed by type and school exactly
             // like the full list.
             OwnedGongFaSource.Filter += TotalGongFaSource_Filter;
+            Global.Inst.PropertyChanged += Inst_PropertyChanged;
         }
 
         private void TotalGongFaSource_Filter(object sender, FilterEventArgs e)

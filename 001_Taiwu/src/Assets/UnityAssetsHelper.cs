@@ -90,7 +90,12 @@ namespace Taiwu.Assets
                 }
             }
             else
+            {
+                // A file that is not a serialized file is a parsing failure, which DumpText logs
+                // and reports as false.
                 reader.Dispose();
+                throw new InvalidDataException(fullName);
+            }
         }
     }
 }

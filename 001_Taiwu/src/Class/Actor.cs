@@ -327,7 +327,7 @@ namespace Taiwu.Class
             , Dictionary<int, List<int[]>> _actorLifeMassage
             , SortedDictionary<int, List<int>> _actorSocialData
 
-            ) : base(raw)
+            ) : base(raw, true)
         {
             Id = id;
             IsMajor = isMajor;
