@@ -297,22 +297,24 @@ namespace Taiwu
                 // OwnedGongFas.
                 return true;
             }
-            // The save's art table and book pages are written only when actor.IsMajor.
-            // OwnedGongFas is updated for every actor.
+            // The art goes into every actor's table; the book pages are the main actor's alone,
+            // as Actor.OwnedGongFas reads them. That list is read first, since an empty one is
+            // built from the table on reading.
+            var owned = actor.OwnedGongFas;
+            asks.Add(gf.Id, gf.LearnData);
             if (actor.IsMajor)
             {
                 if (mSF.SF0._gongFaBookPages == null)
                     mSF.SF0._gongFaBookPages = new Dictionary<int, int[]>();
                 var gpgfs = mSF.SF0._gongFaBookPages;
 
-                asks.Add(gf.Id, gf.LearnData);
                 if (gpgfs.ContainsKey(gf.Id))
                     gpgfs[gf.Id] = gf.BooksReaded;
                 else
                     gpgfs.Add(gf.Id, gf.BooksReaded);
             }
 
-            actor.OwnedGongFas.Add(gf);
+            owned.Add(gf);
             Logger.Write($"Learn,Actor[{actor.Name}]({actor.Id}):{gf.Name}", " 成功");
             return true;
         }
@@ -709,6 +711,49 @@ namespace Taiwu
 
             actor.OwnedItems.Remove(gd);
             Logger.Write($"RemoveGoods,Actor[{actor.Name}]({actor.Id}):{gd.Name}", " 成功");
+            return true;
+        }
+
+        /// <summary>
+        /// Moves an item from its owner to an actor: its entry (record key and count) leaves the
+        /// owner's table and joins the actor's, where a stack of the same key grows, and the model
+        /// follows. It returns false when the owner's table does not hold the item.
+        /// </summary>
+        public static bool MoveGoods(Actor owner, Actor actor, Class.Goods gd)
+        {
+            if (owner == null || actor == null || gd == null)
+                return false;
+
+            if (!mSF.CanAccess("SF0"))
+            {
+                Logger.Write($"MoveGoods,Actor[{actor.Name}]({actor.Id}):{gd.Name}", "SF0 NoAccess");
+                return false;
+            }
+
+            var actorItems = mSF.SF0._actorItemsData;
+            if (actorItems == null || !actorItems.TryGetValue(owner.Id, out var ownerDatas) || !ownerDatas.TryGetValue(gd.RecordKey, out int count))
+            {
+                Logger.Write($"MoveGoods,Actor[{owner.Name}]({owner.Id}):{gd.Name}", "_actorItemsData 中不存在物品数据");
+                return false;
+            }
+            if (!actorItems.ContainsKey(actor.Id))
+                actorItems.Add(actor.Id, new Dictionary<int, int>());
+            var itemDatas = actorItems[actor.Id];
+
+            ownerDatas.Remove(gd.RecordKey);
+            owner.OwnedItems.Remove(gd);
+            // The actor's list is read before its table changes, since an empty list is built
+            // from the table on reading.
+            var goods = actor.OwnedItems.FirstOrDefault(x => x.RecordKey == gd.RecordKey);
+            if (goods != null)
+                goods.Amount += count;
+            else
+            {
+                itemDatas.Add(gd.RecordKey, count);
+                mSF.SF0._itemsData.TryGetValue(gd.RecordKey, out var itemReal);
+                actor.OwnedItems.Add(new Class.Goods(gd.RecordKey, itemDatas, itemReal));
+            }
+            Logger.Write($"MoveGoods,Actor[{owner.Name}]({owner.Id})->Actor[{actor.Name}]({actor.Id}):{gd.Name}", " 成功");
             return true;
         }
 

@@ -15,7 +15,11 @@ namespace Taiwu
 {
     public class TaiwuData : BindableBase
     {
-        public static TaiwuData Current { get; private set; }
+        /// <summary>
+        /// An empty model (no actors, no current actor) until Open replaces it, so the views can
+        /// read it before a save is open.
+        /// </summary>
+        public static TaiwuData Current { get; private set; } = new TaiwuData(null);
 
         /// <summary>
         /// Opens a save folder; see SF for its files. A section that could not be read leaves its
@@ -54,7 +58,7 @@ namespace Taiwu
 
         private TaiwuData(SF sf)
         {
-            var f0 = sf.SF0;
+            var f0 = sf?.SF0;
             if (f0 == null) return;
             var f8 = sf.SF8;
 

@@ -200,8 +200,7 @@ namespace TaiwuZD
 			var itemindex = rnd.Next(0, tar.OwnedItems.Count);
 			var item = tar.OwnedItems[itemindex];
 
-			TaiwuData.Current.CurrentActor.OwnedItems.Add(item);
-			tar.OwnedItems.Remove(item);
+			Mod.MoveGoods(tar, TaiwuData.Current.CurrentActor, item);
 			runStealTar.Text = tar.Name;
 			runStealItem.Text = item.Name;
 			runStealItem.Foreground = this.FindResource($"BrushL{item.Level}") as Brush;

@@ -58,10 +58,17 @@ namespace TaiwuZD
             if (dialog.ShowDialog(this) != true) return;
             var folder = Path.GetDirectoryName(dialog.FileName);
             var data = TaiwuData.Open(folder);
-            Global.Inst.StorageFilePath = folder;
-            Global.Inst.IsSFLoaded = true;
-            Logger.ActorName = data.MajorActor?.Name;
-            lbActors.ItemsSource = data.AllActors;
+            // Only a folder whose Date_0.tw was read has a main actor; any other leaves no save open.
+            var loaded = data.MajorActor != null;
+            Global.Inst.StorageFilePath = loaded ? folder : null;
+            Global.Inst.IsSFLoaded = loaded;
+            lbActors.ItemsSource = loaded ? data.AllActors : null;
+            if (!loaded)
+            {
+                MessageBox.Show(this, "无法读取存档");
+                return;
+            }
+            Logger.ActorName = data.MajorActor.Name;
             lbActors.SelectedItem = data.MajorActor;
         }
 

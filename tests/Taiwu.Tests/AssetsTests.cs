@@ -46,7 +46,10 @@ namespace Taiwu.Tests
             Assert.Equal(6, GameAssets.Items.Count);
             Assert.Equal(new[] { 1, 101 }, GameAssets.ItemPowers.Select(x => x.Id));
             var types = GameAssets.TwItemTypes;
-            Assert.Equal(6, types.All.Length);
+            // The sub-lists, as the item views query All: 0 (all) first, then each code found.
+            Assert.Equal(new[] { 0, 11, 13 }, types.All.Where(x => x[0] == 1).Select(x => x[1]).Distinct());
+            Assert.Equal(new[] { 0, 111, 112 }, types.All.Where(x => x[0] == 1 && x[1] == 11).Select(x => x[2]));
+            Assert.Equal(new[] { 0 }, types.All.Where(x => x[0] == 1 && x[1] == 0).Select(x => x[2]));
             Assert.Equal("书籍", types.TypesData[0][TwItemType2.Book]);
             Assert.Equal("武器", types.TypesData[1][new ItemWrapper(201).ItemType[1]]);
             Assert.Equal("9", types.TypesData[0][9]);

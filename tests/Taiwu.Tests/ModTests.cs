@@ -59,7 +59,7 @@ namespace Taiwu.Tests
             var taiji = new GongFaReal(20402, null, null) { Proficiency = 100 };
             Assert.True(Mod.Learn(major, taiji));
             Assert.True(Mod.Forget(major, (GongFaReal)major.OwnedGongFas.First(x => x.Id == 10101)));
-            // Another actor learns in the model alone, and the dead learn nothing.
+            // Another actor learns too, in the save as in the model, and the dead learn nothing.
             Assert.True(Mod.Learn(wang, new GongFaReal(10101, null, null)));
             Assert.False(Mod.Learn(data.FindActor(3), new GongFaReal(10101, null, null)));
 
@@ -67,7 +67,7 @@ namespace Taiwu.Tests
             Assert.Equal(new[] { 20402 }, sf.SF0._actorGongFas[1].Keys);
             Assert.Equal(new[] { 100, 0, 0 }, sf.SF0._actorGongFas[1][20402]);
             Assert.Equal(new int[10], sf.SF0._gongFaBookPages[10101]);
-            Assert.Equal(new[] { 20402 }, sf.SF0._actorGongFas[2].Keys);
+            Assert.Equal(new[] { 10101, 20402 }, sf.SF0._actorGongFas[2].Keys);
             Assert.Equal(new[] { 20402, 10101 }, wang.OwnedGongFas.Select(x => x.Id));
         }
 
@@ -190,6 +190,24 @@ namespace Taiwu.Tests
         }
 
         [Fact]
+        public void MoveGoodsTakesTheEntryToTheActor()
+        {
+            var charm = wang.OwnedItems.Single();
+            Assert.True(Mod.AddGoods(wang, new ItemWrapper(3), new AddGoodsInfo { Amount = 4 }));
+            Assert.True(Mod.MoveGoods(wang, major, charm));
+            // A stack joins the actor's stack of the same key; an item its owner lacks stays.
+            Assert.True(Mod.MoveGoods(major, wang, major.OwnedItems.Single(x => x.Id == 3)));
+            Assert.False(Mod.MoveGoods(wang, major, charm));
+
+            var sf = Saved();
+            Assert.Equal(new Dictionary<int, int> { { 1001, 1 }, { 1002, 1 } }, sf.SF0._actorItemsData[1]);
+            Assert.Equal(new Dictionary<int, int> { { 3, 14 } }, sf.SF0._actorItemsData[2]);
+            Assert.Equal("301", sf.SF0._itemsData[1002][999]);
+            Assert.Equal("护符", major.OwnedItems.Single(x => x.RecordKey == 1002).Name);
+            Assert.Equal(14, wang.OwnedItems.Single().Amount);
+        }
+
+        [Fact]
         public void ChangeGangMovesTheActorBetweenGroups()
         {
             Assert.True(Mod.ChangeGang(wang, data.AllGangs.Single(x => x.Id == 1)));
@@ -219,10 +237,18 @@ namespace Taiwu.Tests
         [Fact]
         public void EditAnActorThroughItsProperties()
         {
+            var other = data.FindActor(3);
+            Assert.Equal(("张三", "李五"), (major.Name, other.Name));
             major.BILI = 80;
             major.LastName = "六";
+            var raised = new List<string>();
+            major.PropertyChanged += (sender, e) => raised.Add(e.PropertyName);
             major.FirstName = "李";
             wang.FirstName = "赵";
+            other.FirstName = "孙";
+            // The surname read before is not kept, and Name is raised for the list.
+            Assert.Equal(("李六", "赵四", "孙五"), (major.Name, wang.Name, other.Name));
+            Assert.Contains(nameof(Actor.Name), raised);
             major.RoleFeatures.Add(40);
             major.Appearance.Nose.ItemId = 9;
             major.JiyiJiaCheng = ChengShuXing.Late;
@@ -230,7 +256,7 @@ namespace Taiwu.Tests
             var raw = Saved().SF0._actorsData[1];
             Assert.Equal(("80", "六", "2", "0|12|40", "1|9|3|4|5|6|7|8", "3"), (raw[61], raw[0], raw[29], raw[101], raw[995], raw[551]));
             var reopened = TaiwuData.Open(folder);
-            Assert.Equal(("李六", "赵四"), (reopened.MajorActor.Name, reopened.FindActor(2).Name));
+            Assert.Equal(("李六", "赵四", "孙五"), (reopened.MajorActor.Name, reopened.FindActor(2).Name, reopened.FindActor(3).Name));
         }
     }
 }

@@ -1,7 +1,7 @@
 /*
- * Writes small Unity serialized files for the tests, field by field as
- * shared/unity-serialized-file.md lays them out: a header, the types (with a two-node type tree
- * when asked), the object table, then each object's data. Every object is a TextAsset (class 49)
+ * Writes small Unity serialized files for the tests, field by field as stubs/AssetStudio reads
+ * them: a header, the types (with a two-node type tree when asked), the object table, then each
+ * object's data. Every object is a TextAsset (class 49)
  * but the last, which is a class-28 object that the dump must pass over.
  */
 using System;

@@ -45,7 +45,9 @@ namespace Taiwu.Assets
     }
 
     /// <summary>
-    /// All: each distinct type of the given items. TypesData[level][code]: the name of a code at
+    /// All: each distinct type of the given items, and for each kind (kind, 0, 0) and for each
+    /// sub-kind (kind, sub-kind, 0), which stand for all of that level; ordered by kind, sub-kind
+    /// and detail, so 0 comes first at each level. TypesData[level][code]: the name of a code at
     /// level 0 to 2; 0 is all, the codes of TwItemType2 have their names, and any other code that All
     /// holds is named by its number.
     /// </summary>
@@ -56,7 +58,9 @@ namespace Taiwu.Assets
 
         public TwItemTypes(IEnumerable<TwItemType2> types)
         {
-            All = types.GroupBy(x => (x[0], x[1], x[2])).Select(g => g.First()).ToArray();
+            All = types.SelectMany(x => new[] { x, new TwItemType2(x[0], 0, 0), new TwItemType2(x[0], x[1], 0) })
+                .GroupBy(x => (x[0], x[1], x[2])).Select(g => g.First())
+                .OrderBy(x => x[0]).ThenBy(x => x[1]).ThenBy(x => x[2]).ToArray();
             TypesData = new Dictionary<int, Dictionary<int, string>>
             {
                 { 0, new Dictionary<int, string> { { 0, "全部" }, { TwItemType2.Equipment, "装备" }, { TwItemType2.Book, "书籍" }, { TwItemType2.Cricket, "促织" } } },

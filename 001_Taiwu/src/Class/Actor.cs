@@ -378,8 +378,8 @@ namespace Taiwu.Class
             {
 
 
-                // A cached surname wins over everything, and only surnames resolved from the table
-                // are cached.
+                // A cached surname wins over everything; it is a surname resolved from the table,
+                // or the one the setter last stored.
                 if (HasCache("FirstName"))
                     return GetCache("FirstName").ToString();
                 var fn = GetValue(5);
@@ -403,7 +403,9 @@ namespace Taiwu.Class
                 // The value is written in whichever form the record already uses. With field 5
                 // present, its text is replaced; with field 29 present, a matching surname stores
                 // its id and any other text goes to field 5 instead. If neither field exists,
-                // nothing is stored.
+                // nothing is stored. The cache takes what is stored before the change is raised.
+                if (RawData.ContainsKey(5) || RawData.ContainsKey(29))
+                    SetCache("FirstName", value);
                 if (RawData.ContainsKey(5))
                 {
                     SetValue(5, value);
@@ -418,6 +420,7 @@ namespace Taiwu.Class
                     else
                         SetValue(5, value);
                 }
+                Raise(nameof(Name));
             } }
 
         /// <summary>
