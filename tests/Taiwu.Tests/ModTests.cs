@@ -194,7 +194,9 @@ namespace Taiwu.Tests
         {
             var charm = wang.OwnedItems.Single();
             Assert.True(Mod.AddGoods(wang, new ItemWrapper(3), new AddGoodsInfo { Amount = 4 }));
-            Assert.True(Mod.MoveGoods(wang, major, charm));
+            // As 偷窃 does: from its owner to the current actor.
+            Mod.SetCurrentActor(major);
+            Assert.True(Mod.MoveGoods(wang, data.CurrentActor, charm));
             // A stack joins the actor's stack of the same key; an item its owner lacks stays.
             Assert.True(Mod.MoveGoods(major, wang, major.OwnedItems.Single(x => x.Id == 3)));
             Assert.False(Mod.MoveGoods(wang, major, charm));
