@@ -1,8 +1,8 @@
 /*
  * Writes small Unity serialized files for the tests, field by field as stubs/AssetStudio reads
  * them: a header, the types (with a two-node type tree when asked), the object table, then each
- * object's data. Every object is a TextAsset (class 49)
- * but the last, which is a class-28 object that the dump must pass over.
+ * object's data. Every object is a TextAsset (class 49) but the last, which is a class-28 object
+ * that the dump must pass over.
  */
 using System;
 using System.Collections.Generic;
