@@ -35,6 +35,17 @@ namespace Taiwu.Tests
             Assert.Equal("beside", items[3][99]);
             Assert.Equal("铁剑", items[201][0]);
             Assert.Equal("李", TaiwuAssets.GAActorSurname[2]);
+            // An extra file joins the table it names, not one whose name ends that name.
+            Assert.Equal(new[] { 1, 2 }, TaiwuAssets.GetAssets("ActorFace").Keys.OrderBy(x => x));
+            Assert.Equal(new[] { 1, 2, 4 }, TaiwuAssets.GetAssets(TaiwuAssets.Names.MakeItem).Keys.OrderBy(x => x));
+            Assert.False(items.ContainsKey(2) || items.ContainsKey(4));
+        }
+
+        [Fact]
+        public void FeatureEffectShowsEveryEffect()
+        {
+            // Column 6 empty, linked to a later key, and a key BuffAttr lacks: each keeps its line.
+            Assert.Equal("Id:12\n力道(50010):    5%\n体质(50020):    -3\n根骨(50030):    4\nNone(50040):    7", new ActorFeature(12).FeatureEffect);
         }
 
         [Fact]

@@ -21,14 +21,20 @@ namespace Taiwu.Tests
         public static readonly Dictionary<string, string> Tables = new Dictionary<string, string>
         {
             ["ActorSurname_Date"] = "#,0\n1,张\n2,李",
-            ["Item_Date"] = "#,0,4,5,98,6,7,8,999\n3,米,9,91,0,1,,1,3\n101,剑谱,2,21,211,0,,3,101\n201,铁剑,1,11,111,0,1|2,4,201\n301,护符,1,13,131,0,,2,301\n5001,太吾剑,1,11,112,0,1,9,5001\n10000,促织,3,31,0,0,,0,10000",
+            ["Item_Date"] = "#,0,4,5,98,6,7,8,999\n3,米,9,91,0,1,,1,\n101,剑谱,2,21,211,0,,3,101\n201,铁剑,1,11,111,0,1|2,4,201\n301,护符,1,13,131,0,,2,301\n5001,太吾剑,1,11,112,0,1,9,5001\n10000,促织,3,31,0,0,,0,10000",
             ["AttackTyp_Date"] = "#,0\n1,刺\n2,砍",
             ["ItemPower_Date"] = "#,0\n1,锋利\n101,坚固",
-            ["Cricket_Date"] = "#,0,1,2\n11,黄头,9,5\n201,金翅|金翅将军,8,9",
+            ["Cricket_Date"] = "#,0,1,2\n11,黄头,9,5\n12,青|青背,7,3\n201,金翅|金翅将军,8,9",
             ["GongFa_Date"] = "#,0,2,61\n10101,长拳,1,1\n20402,太极剑,5,2",
             ["BaseSkill_Date"] = "#,0\n1,拳掌\n2,剑法\n3,琴艺",
             ["Skill_Date"] = "#,0\n5,琴谱\n6,棋谱",
-            ["PresetGang_Date"] = "#,0,3,4\n1,少林派,10,1\n2,武当派,20,3",
+            ["PresetGang_Date"] = "#,0,3,4,110\n1,少林派,10,1,1\n2,武当派,20,3,1",
+            ["GangGroup_Date"] = "#,2\n1,7",
+            ["GangGroupValue_Date"] = "#,1001\n7,掌门",
+            ["ActorFace_Date"] = "#,0\n1,圆脸",
+            ["MakeItem_Date"] = "#,0\n1,锻造",
+            ["ActorFeature_Date"] = "#,0,50010,50020,50030,50040\n12,豪爽,5,-3,4,7",
+            ["BuffAttr_Date"] = "#,0,2,6\n50010,力道,%,\n50020,体质,,50030\n50030,根骨,,0",
             ["PartWorldMap_Date"] = "#,0,95\n10,北地,1\n20,南地,2",
             ["PalceWorld_Date"] = "#,0\n1,村庄",
             ["HomePlace_Date"] = "#,0\n2001,茅屋\n2101,书院",
@@ -50,6 +56,9 @@ namespace Taiwu.Tests
             Directory.CreateDirectory(Path.Combine(root, "Data"));
             File.WriteAllText(Path.Combine(root, "Data", "Item_Date.txt"), "#,0,99\n3,糙米,beside");
             File.WriteAllText(Path.Combine(game, "Data", "Item_Date_extra.txt"), "#,0\n3,白米");
+            File.WriteAllText(Path.Combine(root, "Data", "MakeItem_Date.txt"), "#,0\n2,淬火");
+            File.WriteAllText(Path.Combine(game, "Data", "MakeItem_Date_extra.txt"), "#,0\n4,研磨");
+            File.WriteAllText(Path.Combine(game, "Data", "ActorFace_Date.txt"), "#,0\n2,方脸");
             TaiwuAssets.Init(game);
             GameAssets.Load();
         }
@@ -65,7 +74,7 @@ namespace Taiwu.Tests
             f0.FillData();
             f0._actorsData.Add(1, new Dictionary<int, string> { { 0, "三" }, { 29, "1" }, { 11, "20" }, { 12, "50" }, { 13, "100" }, { 19, "1" }, { 101, "0|12" }, { 995, "1|2|3|4|5|6|7|8" }, { 996, "0|1|2|3|4|5|6|7" }, { 997, "1" }, { 61, "50" } });
             f0._actorsData.Add(2, new Dictionary<int, string> { { 0, "四" }, { 5, "王" }, { 11, "30" }, { 12, "60" }, { 13, "80" }, { 19, "2" } });
-            f0._actorsData.Add(3, new Dictionary<int, string> { { 0, "五" }, { 29, "2" }, { 12, "0" } });
+            f0._actorsData.Add(3, new Dictionary<int, string> { { 0, "五" }, { 29, "2" }, { 12, "0" }, { 19, "1" } });
             f0._actorItemsData.Add(1, new Dictionary<int, int> { { 3, 10 }, { 1001, 1 } });
             f0._actorItemsData.Add(2, new Dictionary<int, int> { { 1002, 1 } });
             f0._itemsData.Add(1001, new Dictionary<int, string> { { 999, "201" }, { 901, "50" }, { 902, "80" } });

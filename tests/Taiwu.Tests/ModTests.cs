@@ -43,6 +43,8 @@ namespace Taiwu.Tests
             Assert.Equal("王四", wang.Name);
             Assert.True(wang.Location == new Location { PartId = 20, PlaceId = 3 });
             Assert.Equal((2, 2), (wang.Gang.Id, wang.GangPosition));
+            // A gang's member without a position shows the number.
+            Assert.Equal(("掌门", "-1"), (wang.Title, data.FindActor(3).Title));
             Assert.Equal("铁剑", major.OwnedItems.Single(x => x.RecordKey == 1001).Name);
             Assert.Equal(50, ((GongFaReal)major.OwnedGongFas.Single()).Proficiency);
             Assert.Equal("琴谱", data.MajorActorSkills.Single().Name);
@@ -175,6 +177,8 @@ namespace Taiwu.Tests
             Assert.Equal("101", items[1006][504]);
             Assert.False(items[1006].ContainsKey(7));
             Assert.Equal(1006, sf.SF0._newItemId);
+            // A combined cricket: the leading row's name before its bar, the trailing row's after it.
+            Assert.Equal("金翅青背", new Goods(1010, null, new Dictionary<int, string> { { 999, "10000" }, { 2002, "201" }, { 2003, "12" } }).Name);
         }
 
         [Fact]
@@ -251,12 +255,13 @@ namespace Taiwu.Tests
             // The surname read before is not kept, and Name is raised for the list.
             Assert.Equal(("李六", "赵四", "孙五"), (major.Name, wang.Name, other.Name));
             Assert.Contains(nameof(Actor.Name), raised);
+            major.RoleFeatures.Remove(12);
             major.RoleFeatures.Add(40);
             major.Appearance.Nose.ItemId = 9;
             major.JiyiJiaCheng = ChengShuXing.Late;
 
             var raw = Saved().SF0._actorsData[1];
-            Assert.Equal(("80", "六", "2", "0|12|40", "1|9|3|4|5|6|7|8", "3"), (raw[61], raw[0], raw[29], raw[101], raw[995], raw[551]));
+            Assert.Equal(("80", "六", "2", "0|40", "1|9|3|4|5|6|7|8", "3"), (raw[61], raw[0], raw[29], raw[101], raw[995], raw[551]));
             var reopened = TaiwuData.Open(folder);
             Assert.Equal(("李六", "赵四", "孙五"), (reopened.MajorActor.Name, reopened.FindActor(2).Name, reopened.FindActor(3).Name));
         }

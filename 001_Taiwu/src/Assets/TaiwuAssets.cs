@@ -164,11 +164,12 @@ namespace Taiwu.Assets
 
             foreach (var item in files)
             {
-                // A file belongs to the first Names property whose name followed by _Date occurs
+                // A file belongs to the longest Names property whose name followed by _Date occurs
                 // anywhere in the file name, so Skill_Date.txt and Skill_Date_extra.txt both go to
-                // Skill. Files that match no property are skipped. Matching and lookup use the
-                // property's declared name, not the string it returns.
-                var match = assetItems.FirstOrDefault(x => item.Name.Contains(x.Name + "_Date"));
+                // Skill, and MakeItem_Date.txt to MakeItem, not Item. Files that match no property
+                // are skipped. Matching and lookup use the property's declared name, not the string
+                // it returns.
+                var match = assetItems.Where(x => item.Name.Contains(x.Name + "_Date")).OrderByDescending(x => x.Name.Length).FirstOrDefault();
                 if (match == null)
                 {
                     continue;
@@ -198,7 +199,7 @@ namespace Taiwu.Assets
 
             foreach (var item in files)
             {
-                var match = assetItems.FirstOrDefault(x => item.Name.Contains(x.Name + "_Date"));
+                var match = assetItems.Where(x => item.Name.Contains(x.Name + "_Date")).OrderByDescending(x => x.Name.Length).FirstOrDefault();
                 if (match == null)
                 {
                     continue;
@@ -234,7 +235,7 @@ namespace Taiwu.Assets
         {
             public static string Ability { get { return nameof(Ability); } }
             public static string ActorAttr { get { return nameof(ActorAttr); } }
-            public static string ctorFace { get { return "ActorFace"; } }
+            public static string ActorFace { get { return nameof(ActorFace); } }
             public static string ActorFeature { get { return nameof(ActorFeature); } }
             public static string ActorMassage { get { return nameof(ActorMassage); } }
             public static string ActorName { get { return nameof(ActorName); } }

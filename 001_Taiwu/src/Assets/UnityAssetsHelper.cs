@@ -25,9 +25,9 @@ namespace Taiwu.Assets
                 if (!Directory.Exists(tardir))
                     Directory.CreateDirectory(tardir);
 
-                var fs = File.OpenRead(fileName);
-                var reader = new EndianBinaryReader(fs, EndianType.BigEndian);
-                LoadAssetsFile(fileName, reader, tardir);
+                using (var fs = File.OpenRead(fileName))
+                using (var reader = new EndianBinaryReader(fs, EndianType.BigEndian))
+                    LoadAssetsFile(fileName, reader, tardir);
                 return true;
             }
             catch (Exception e)

@@ -36,10 +36,11 @@ namespace Taiwu.Class
             static string[] chineseNumber = new string[] { "零", "一", "二", "三", "四", "五", "六", "七", "八", "九" };
 
             /// <summary>
-            /// Builds the spelling digit by digit: above 100 it adds the hundreds digit and its
-            /// marker, above 10 the tens digit and its marker, then the units digit. For 345 that
-            /// gives the characters for 3, hundred, 4, ten, 5. Anything above 999 returns the
-            /// ten-thousand character alone.
+            /// Builds the spelling digit by digit: from 100 on it adds the hundreds digit and its
+            /// marker, for a nonzero tens digit that digit and its marker (a zero one between
+            /// hundreds and units gives the zero character), then a nonzero units digit. For 345
+            /// that gives the characters for 3, hundred, 4, ten, 5; 105 gives 1, hundred, 0, 5, and
+            /// 0 gives zero. Anything above 999 returns the ten-thousand character alone.
             /// </summary>
             public static string Num2Chinese(int num)
             {
@@ -49,11 +50,14 @@ namespace Taiwu.Class
                 else
                 {
                     string r = "";
-                    if (num > 100)
+                    if (num >= 100)
                         r = r + chineseNumber[num / 100] + "百";
-                    if (num > 10)
+                    if (num / 10 % 10 != 0)
                         r = r + chineseNumber[num / 10 % 10] + "十";
-                    r = r + chineseNumber[num % 10];
+                    else if (num >= 100 && num % 10 != 0)
+                        r = r + chineseNumber[0];
+                    if (num % 10 != 0 || num == 0)
+                        r = r + chineseNumber[num % 10];
                     return r;
                 }
             }
@@ -155,7 +159,7 @@ namespace Taiwu.Class
                     // numbered by GangPosition, and column 1001 of the title row holds the text.
                     var titlegid = int.Parse(g[groupid][110]);
                     var d = TaiwuAssets.GetAssets(Names.GangGroup);
-                    if (d.ContainsKey(titlegid))
+                    if (d.ContainsKey(titlegid) && d[titlegid].ContainsKey(this.GangPosition))
                     {
                         var titleid = int.Parse(d[titlegid][this.GangPosition]);
                         var l = TaiwuAssets.GetAssets(Names.GangGroupValue);
@@ -163,7 +167,8 @@ namespace Taiwu.Class
                             return l[titleid][1001];
                     }
                 }
-                // If any table lacks its key, the numeric rank is shown instead, e.g. "3".
+                // If a table lacks its key, or the group's row has no column for the rank (-1 when
+                // none was set), the numeric rank is shown instead, e.g. "3".
                 return GangPosition.ToString();
             }
         }
@@ -455,8 +460,9 @@ namespace Taiwu.Class
 
         /// <summary>
         /// 生命上限
+        /// A maximum set below Health lowers Health to it.
         /// </summary>
-        public int MaxHealth { get => GetInt(13); set { SetInt(13, value); if (MaxHealth > Health) Health = MaxHealth; } }
+        public int MaxHealth { get => GetInt(13); set { SetInt(13, value); if (Health > MaxHealth) Health = MaxHealth; } }
 
         /// <summary>
         /// 性别编号,奇数为男，偶数为女
@@ -668,7 +674,9 @@ namespace Taiwu.Class
         {
             // Any add, remove or replace rewrites field 101 with a leading "0", so features 12 and
             // 40 give "0|12|40". An emptied list gives "0|", which parses back to no features.
-            SetValue(101, "0|" + string.Join("|", RoleFeatures));
+            // The backing list is read, since the property would reload an emptied list from the
+            // field it is about to replace.
+            SetValue(101, "0|" + string.Join("|", _RoleFeatures));
         }
     }
 

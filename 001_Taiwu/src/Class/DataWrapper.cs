@@ -33,7 +33,7 @@ namespace Taiwu.Class
     protected Dictionary<int, string> RealData { get; set; } = new Dictionary<int, string>();
     /// <summary>
     /// Holds the ints written through SetInt and is checked before either dictionary, so a written
-    /// value comes back without being parsed again.
+    /// value comes back without being parsed again. SetValue drops the key's entry.
     /// </summary>
     private Dictionary<int, int> IntCache { get; set; } = new Dictionary<int, int>();
     private Dictionary<string, object> DataCache { get; set; } = new Dictionary<string, object>();
@@ -158,6 +158,7 @@ namespace Taiwu.Class
         else
           RawData.Add(key, value);
       }
+      IntCache.Remove(key);
 
       Raise(propertyName);
     }

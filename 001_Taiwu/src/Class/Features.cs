@@ -40,9 +40,10 @@ namespace Taiwu.Class
     /// Keys are visited in ascending order, and each line shows the BuffAttr name with the key in
     /// parentheses, followed by the value. The value gets a % suffix when BuffAttr column 2 is "%",
     /// e.g. key 50010 with value 5 gives "&lt;name&gt;(50010):    5%". When BuffAttr column 6 holds
-    /// another key that also appears in Effects, the value is appended to that key's line with an
-    /// explicit sign instead of getting its own line. Any exception is logged and leaves the text
-    /// empty, so the next read tries again.
+    /// another key that also appears in Effects and already has its line, the value is appended to
+    /// that line with an explicit sign instead of getting its own line. A key missing from BuffAttr
+    /// gets its own line as None(key). Any exception is logged and leaves the text empty, so the
+    /// next read tries again.
     /// </summary>
     public string FeatureEffect
     {
@@ -60,10 +61,10 @@ namespace Taiwu.Class
               if (assets.ContainsKey(key)) name = $"{assets[key][0]}({key})";
 
               string value;
-              if (assets[key][2] == "%") value = $"{Effects[key]}%";
+              if (assets.ContainsKey(key) && assets[key][2] == "%") value = $"{Effects[key]}%";
               else value = $"{Effects[key]}";
 
-              if (!assets[key].ContainsKey(6))
+              if (!assets.ContainsKey(key) || !assets[key].ContainsKey(6))
               {
                 hashDescribes.Add(key, $"{name}:    {value}");
               }
@@ -72,11 +73,14 @@ namespace Taiwu.Class
                 int keyAnd;
                 if (int.TryParse(assets[key][6], out keyAnd))//另有基础属性加成
                 {
-                  if (Effects.ContainsKey(keyAnd))
+                  if (Effects.ContainsKey(keyAnd) && hashDescribes.ContainsKey(keyAnd))
                     hashDescribes[keyAnd] += value.StartsWith("-") ? value : $"+{value}";
                   else
                     hashDescribes.Add(key, $"{name}:    {value}");
                 }
+                else
+                  // A column 6 that is no number, such as an empty cell, links nothing.
+                  hashDescribes.Add(key, $"{name}:    {value}");
               }
             }
 

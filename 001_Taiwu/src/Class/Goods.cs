@@ -28,10 +28,10 @@ namespace Taiwu.Class
 
     public int Level => GetLevel();
     /// <summary>
-    /// Read from column 999, giving 0 when it is absent, unlike the constructor, which falls back
-    /// to the record key.
+    /// Read from column 999, falling back to the id the constructor gave (the record key) when it
+    /// is absent.
     /// </summary>
-    public override int Id => GetInt(999);
+    public override int Id => GetInt(999, base.Id);
     public override string Name => GetGoodsName();
     public string Description => GetValue(99);
     public TwItemType2 ItemType
@@ -95,8 +95,8 @@ namespace Taiwu.Class
           if (dt.ContainsKey(V2003) && V2003 != 0) second = dt[V2003];
 
           // With only one row found, its column 0 is the whole name, bar included.
-          if (second == null)
-            return first[0];
+          if (first == null || second == null)
+            return (first ?? second)[0];
 
 
           // The row with the larger column 2 leads. A leading name containing '|' contributes its
@@ -105,16 +105,16 @@ namespace Taiwu.Class
           if (first.GetInt(2) > second.GetInt(2))
           {
             if (first[0].Contains("|"))
-              return $"{first[0].Split('|')[0]}{second[0]}";
+              return $"{first[0].Split('|')[0]}{second[0].Split('|').Last()}";
             else
-              return $"{first[0]}{second[0]}";
+              return $"{first[0]}{second[0].Split('|').Last()}";
           }
           else
           {
             if (first[0].Contains("|"))
-              return $"{second[0]}{first[0].Split('|')[1]}";
+              return $"{second[0].Split('|')[0]}{first[0].Split('|')[1]}";
             else
-              return $"{second[0]}{first[0]}";
+              return $"{second[0].Split('|')[0]}{first[0]}";
           }
         }
         catch (Exception ex)
@@ -160,8 +160,8 @@ namespace Taiwu.Class
 
     /// <summary>
     /// Uses the same ordering rule as GetGoodsName: First holds the row with the larger column 2
-    /// and Second the other. With only one row, just First is set, and an exception leaves both
-    /// unchanged.
+    /// and Second the other. With only one row found, either one, just First is set, and an
+    /// exception leaves both unchanged.
     /// </summary>
     private void InitCrike()
     {
@@ -173,9 +173,9 @@ namespace Taiwu.Class
         if (dt.ContainsKey(V2002)) first = dt[V2002];
         if (dt.ContainsKey(V2003) && V2003 != 0) second = dt[V2003];
 
-        if (second == null)
+        if (first == null || second == null)
         {
-          First = first;
+          First = first ?? second;
           return;
         }
 
