@@ -44,9 +44,10 @@ namespace TaiwuZD
 
         private void Button_Click(object sender, RoutedEventArgs e)
         {
-            // tb1 must hold an integer because int.Parse throws FormatException otherwise; tb2's
-            // text is passed as the value, with null as the third argument.
-            TaiwuData.Current.CurrentActor.SetValue(int.Parse(tb1.Text), tb2.Text, null);
+            // tb1 must hold an integer, else nothing is written; tb2's text is passed as the value,
+            // with null as the third argument.
+            if (int.TryParse(tb1.Text, out int key))
+                TaiwuData.Current.CurrentActor.SetValue(key, tb2.Text, null);
         }
 
         private void ListView_SelectionChanged(object sender, SelectionChangedEventArgs e)

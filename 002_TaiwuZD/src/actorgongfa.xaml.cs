@@ -78,7 +78,8 @@ namespace TaiwuZD
             // defaults to true, so every item is shown.
             if (skill == null) return;
             int type = skill.Id;
-            int schoolid = ((KeyValuePair<int, string>)lvMenPai.SelectedItem).Key;
+            // A cleared school selection counts as -1, every school.
+            int schoolid = lvMenPai.SelectedItem is KeyValuePair<int, string> school ? school.Key : -1;
             GongFaWrapper gf = e.Item as GongFaWrapper;
             // An item passes only when its TypeId equals the selected type and, unless the school
             // key is -1, its SchoolId equals the selected school; for example, type 3 with school
