@@ -38,8 +38,8 @@ namespace Taiwu
 
         public static void Reset()
         {
-            DirectoryInfo logfile = new DirectoryInfo("log");
-            logfile.Create();
+            DirectoryInfo logDir = new DirectoryInfo("log");
+            logDir.Create();
             // Second-resolution name; the new StreamWriter overwrites any file of the same name.
             FileName = DateTime.Now.ToString("yyyyMMdd_HHmmss");
             writer = new StreamWriter(string.Format("log\\{0}.txt", FileName));

@@ -306,12 +306,12 @@ namespace Taiwu
             {
                 if (mSF.SF0._gongFaBookPages == null)
                     mSF.SF0._gongFaBookPages = new Dictionary<int, int[]>();
-                var gpgfs = mSF.SF0._gongFaBookPages;
+                var bookPages = mSF.SF0._gongFaBookPages;
 
-                if (gpgfs.ContainsKey(gf.Id))
-                    gpgfs[gf.Id] = gf.BooksReaded;
+                if (bookPages.ContainsKey(gf.Id))
+                    bookPages[gf.Id] = gf.BooksReaded;
                 else
-                    gpgfs.Add(gf.Id, gf.BooksReaded);
+                    bookPages.Add(gf.Id, gf.BooksReaded);
             }
 
             owned.Add(gf);
@@ -506,11 +506,11 @@ namespace Taiwu
                 {
                     if (mSF.SF0._gongFaBookPages == null)
                         mSF.SF0._gongFaBookPages = new Dictionary<int, int[]>();
-                    var gpgfs = mSF.SF0._gongFaBookPages;
-                    if (gpgfs.ContainsKey(gf.Id))
-                        gpgfs[gf.Id] = new int[10];
+                    var bookPages = mSF.SF0._gongFaBookPages;
+                    if (bookPages.ContainsKey(gf.Id))
+                        bookPages[gf.Id] = new int[10];
                     else
-                        gpgfs.Add(gf.Id, new int[10]);
+                        bookPages.Add(gf.Id, new int[10]);
                 }
             }
 
@@ -589,9 +589,9 @@ namespace Taiwu
             // The table is looked up by _mainActorId, so it has to exist in _actorItemsData
             // already; nothing creates it here.
             var itemDatas = mSF.SF0._actorItemsData[mSF.SF0._mainActorId];
-            var isaveInfo = new Goods(5001, itemDatas);
+            var sword = new Goods(5001, itemDatas);
             itemDatas.Add(5001, 1);
-            mData.MajorActor.OwnedItems.Add(isaveInfo);
+            mData.MajorActor.OwnedItems.Add(sword);
             return true;
         }
 
@@ -639,11 +639,11 @@ namespace Taiwu
                             isaveInfo[2002] = std.Key.ToString();
                         else
                         {
-                            var stds1 = (from x in subs
-                                         orderby rand.Next()
-                                         select x).First();
+                            var sub = (from x in subs
+                                       orderby rand.Next()
+                                       select x).First();
 
-                            isaveInfo[2002] = stds1.Key.ToString();
+                            isaveInfo[2002] = sub.Key.ToString();
                             isaveInfo[2003] = std.Key.ToString();
                         }
                         // Random.Next(6, 24) excludes the upper bound, so keys 902 and 901 both

@@ -111,9 +111,9 @@ namespace Taiwu.Assets
                     var heads = fs.ReadLine().Split(',');
                     // A header with no column after the id cell leaves nothing to store.
                     if (heads.Length <= 1) return;
-                    var heaC = heads.Length;
-                    int[] numhead = new int[heaC];
-                    for (int i = 1; i < heaC; i++)
+                    var headCount = heads.Length;
+                    int[] numhead = new int[headCount];
+                    for (int i = 1; i < headCount; i++)
                     {
                         int.TryParse(heads[i], out int result);
                         numhead[i] = result;
@@ -124,13 +124,13 @@ namespace Taiwu.Assets
                         var values = fs.ReadLine().Split(',');
                         // Lines with fewer cells than the header are skipped, and cells beyond the
                         // header's width are ignored.
-                        if (values.Length < heaC) continue;
+                        if (values.Length < headCount) continue;
                         // Lines whose first cell is not an integer, such as blank lines, are
                         // skipped.
                         if (!int.TryParse(values[0], out int index)) continue;
                         if (!asset.ContainsKey(index)) asset.Add(index, new DataShop());
                         var store = asset[index];
-                        for (int i = 1; i < heaC; i++)
+                        for (int i = 1; i < headCount; i++)
                         {
                             // Existing cells are overwritten, which is how later files replace
                             // earlier values for the same row and column.

@@ -48,8 +48,8 @@ namespace Taiwu.Assets
                     var objectInfo = item.Value;
                     if (Enum.IsDefined(typeof(ClassIDType), objectInfo.classID))
                     {
-                        var typeWithHex = (ClassIDType)objectInfo.classID;
-                        if (typeWithHex == ClassIDType.TextAsset)
+                        var classType = (ClassIDType)objectInfo.classID;
+                        if (classType == ClassIDType.TextAsset)
                         {
                             try
                             {

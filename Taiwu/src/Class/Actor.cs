@@ -69,7 +69,7 @@ namespace Taiwu.Class
         /// <summary>
         /// 现实里的等级
         /// </summary>
-        int _GangLevel = -1;
+        int _GangPosition = -1;
         Location _Location;
         /// <summary>
         /// These backing collections start empty and are filled on the first read of their
@@ -125,7 +125,7 @@ namespace Taiwu.Class
         /// depending on the faction refresh. Title uses it as a column key into the rank-title
         /// table, and -1 means no rank was set.
         /// </summary>
-        public int GangPosition { get => _GangLevel; set { SetProperty(ref _GangLevel, value); Raise(nameof(Gang)); } }
+        public int GangPosition { get => _GangPosition; set { SetProperty(ref _GangPosition, value); Raise(nameof(Gang)); } }
 
         public GangReal Gang
         {

@@ -35,9 +35,9 @@ namespace Taiwu.Class
 
         public int MaxValue { get; private set; }
 
-        public AppearanceItem(int mv)
+        public AppearanceItem(int maxValue)
         {
-            this.MaxValue = mv;
+            this.MaxValue = maxValue;
         }
     }
 
@@ -54,14 +54,14 @@ namespace Taiwu.Class
 
         public Appearance()
         {
-            this.Nose.PropertyChanged += FF_PropertyChanged;
-            this.Eye.PropertyChanged += FF_PropertyChanged;
-            this.Mouse.PropertyChanged += FF_PropertyChanged;
-            this.Mark.PropertyChanged += FF_PropertyChanged;
-            this.Hair.PropertyChanged += FF_PropertyChanged;
-            this.Brow.PropertyChanged += FF_PropertyChanged;
-            this.Mustache.PropertyChanged += FF_PropertyChanged;
-            this.Dress.PropertyChanged += FF_PropertyChanged;
+            this.Nose.PropertyChanged += Item_PropertyChanged;
+            this.Eye.PropertyChanged += Item_PropertyChanged;
+            this.Mouse.PropertyChanged += Item_PropertyChanged;
+            this.Mark.PropertyChanged += Item_PropertyChanged;
+            this.Hair.PropertyChanged += Item_PropertyChanged;
+            this.Brow.PropertyChanged += Item_PropertyChanged;
+            this.Mustache.PropertyChanged += Item_PropertyChanged;
+            this.Dress.PropertyChanged += Item_PropertyChanged;
         }
 
         public static Appearance FromString(string face, string color)
@@ -97,7 +97,7 @@ namespace Taiwu.Class
             return a;
         }
 
-        private void FF_PropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
+        private void Item_PropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
         {
             // SetProperty notifies only on a real change, so setting a part to its current id
             // raises neither event.

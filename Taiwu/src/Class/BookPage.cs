@@ -6,7 +6,7 @@ namespace Taiwu.Class
     public class BookPage : BindableBase
     {
         private int _Id;
-        private bool _Complete;
+        private bool _IsMissing;
         public int Id
         {
             get
@@ -22,11 +22,11 @@ namespace Taiwu.Class
         {
             get
             {
-                return _Complete;
+                return _IsMissing;
             }
             set
             {
-                SetProperty(ref _Complete, value);
+                SetProperty(ref _IsMissing, value);
             }
         }
 
@@ -36,12 +36,12 @@ namespace Taiwu.Class
         /// </summary>
         public static BookPage[] GetBook()
         {
-            var bookPags = new BookPage[10];
+            var bookPages = new BookPage[10];
             for (int i = 0; i < 10; i++)
             {
-                bookPags[i] = new BookPage { Id = i };
+                bookPages[i] = new BookPage { Id = i };
             }
-            return bookPags;
+            return bookPages;
         }
     }
 }

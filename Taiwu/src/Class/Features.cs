@@ -70,11 +70,11 @@ namespace Taiwu.Class
               }
               else
               {
-                int keyAnd;
-                if (int.TryParse(assets[key][6], out keyAnd))//另有基础属性加成
+                int linkedKey;
+                if (int.TryParse(assets[key][6], out linkedKey))//另有基础属性加成
                 {
-                  if (Effects.ContainsKey(keyAnd) && hashDescribes.ContainsKey(keyAnd))
-                    hashDescribes[keyAnd] += value.StartsWith("-") ? value : $"+{value}";
+                  if (Effects.ContainsKey(linkedKey) && hashDescribes.ContainsKey(linkedKey))
+                    hashDescribes[linkedKey] += value.StartsWith("-") ? value : $"+{value}";
                   else
                     hashDescribes.Add(key, $"{name}:    {value}");
                 }

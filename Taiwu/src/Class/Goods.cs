@@ -138,7 +138,7 @@ namespace Taiwu.Class
         // The pair is looked up once and kept; if nothing was found, it is looked up again on the
         // next call.
         if (First == null)
-          InitCrike();
+          InitCricket();
 
         // For insects, the level is column 1 of the trailing row when there are two rows,
         // otherwise of the only row, and otherwise 0.
@@ -163,7 +163,7 @@ namespace Taiwu.Class
     /// and Second the other. With only one row found, either one, just First is set, and an
     /// exception leaves both unchanged.
     /// </summary>
-    private void InitCrike()
+    private void InitCricket()
     {
       DataShop first = null, second = null;
       try
