@@ -28,10 +28,10 @@ namespace TaiwuZD
 			InitializeComponent();
 			this.ItemTemplateSource = this.FindResource("ItemTemplateSource") as CollectionViewSource;
 			this.OwnedItemsSource = this.FindResource("OwnedItemsSource") as CollectionViewSource;
-			var ItemPowerSource = this.FindResource("ItemPowerSource") as CollectionViewSource;
+			var itemPowerSource = this.FindResource("ItemPowerSource") as CollectionViewSource;
 			this.OwnedItemsSource.Filter += OwnedItemSource_Filter;
 			this.ItemTemplateSource.Filter += ItemTemplateSource_Filter;
-			ItemPowerSource.Filter += ItemPowerSource_Filter;
+			itemPowerSource.Filter += ItemPowerSource_Filter;
 		}
 
 		private void ItemPowerSource_Filter(object sender, FilterEventArgs e)
@@ -136,8 +136,8 @@ namespace TaiwuZD
 
 		private void AddItem_Executed(object sender, ExecutedRoutedEventArgs e)
 		{
-			var _data = lvItemToAdd.SelectedItem as ItemWrapper;
-			Mod.AddGoods(TaiwuData.Current.CurrentActor, _data, AddGoodsInfo);
+			var item = lvItemToAdd.SelectedItem as ItemWrapper;
+			Mod.AddGoods(TaiwuData.Current.CurrentActor, item, AddGoodsInfo);
 		}
 		private void RemoveItem_CanExecute(object sender, CanExecuteRoutedEventArgs e)
 		{
@@ -148,9 +148,9 @@ namespace TaiwuZD
 
 		private void RemoveItem_Executed(object sender, ExecutedRoutedEventArgs e)
 		{
-			foreach (Goods _data in lvItemOwned.SelectedItems.Cast<Goods>().ToArray())
+			foreach (Goods goods in lvItemOwned.SelectedItems.Cast<Goods>().ToArray())
 			{
-				Mod.RemoveGoods(TaiwuData.Current.CurrentActor, _data);
+				Mod.RemoveGoods(TaiwuData.Current.CurrentActor, goods);
 			}
 			lvItemOwned.InvalidateProperty(ItemsControl.ItemsSourceProperty);
 		}
@@ -218,10 +218,10 @@ namespace TaiwuZD
 		private void lvItemToAdd_SelectionChanged(object sender, SelectionChangedEventArgs e)
 		{
 			if (lvItemToAdd.SelectedItem is null) return;
-			var _data = lvItemToAdd.SelectedItem as ItemWrapper;
-			AddGoodsInfo.IsStacked = _data[6] == "1";
-			AddGoodsInfo.GoodsType = _data.ItemType;
-			if (_data.ItemType.IsWeapon) AddGoodsInfo.SetAttack(_data.GetValue(7));
+			var item = lvItemToAdd.SelectedItem as ItemWrapper;
+			AddGoodsInfo.IsStacked = item[6] == "1";
+			AddGoodsInfo.GoodsType = item.ItemType;
+			if (item.ItemType.IsWeapon) AddGoodsInfo.SetAttack(item.GetValue(7));
 		}
 
 		private void RepairSwordCommand_CanExecute(object sender, CanExecuteRoutedEventArgs e)
@@ -241,7 +241,7 @@ namespace TaiwuZD
 			(this.FindResource("ItemPowerSource") as CollectionViewSource)?.View?.Refresh();
 		}
 
-		private void lvAtttt_SelectionChanged(object sender, SelectionChangedEventArgs e)
+		private void lvAttackChoices_SelectionChanged(object sender, SelectionChangedEventArgs e)
 		{
 			if (lvAtt.SelectedIndex != -1)
 			{

@@ -9,24 +9,24 @@ namespace TaiwuZD
 	public class BookPage : Taiwu.Class.BindableBase
 	{
 		int _Id;
-		bool _Complete;
+		bool _IsMissing;
 
 		public int Id { get { return this._Id; } set { this.SetProperty(ref this._Id, value); } }
 
 		public bool IsMissing
 		{
-			get { return this._Complete; }
-			set { this.SetProperty(ref this._Complete, value); }
+			get { return this._IsMissing; }
+			set { this.SetProperty(ref this._IsMissing, value); }
 		}
 
 		public static BookPage[] GetBook()
 		{
-			var nb = new BookPage[10];
+			var bookPages = new BookPage[10];
 			for (int i = 0; i < 10; i++)
 			{
-				nb[i] = new BookPage() { Id = i };
+				bookPages[i] = new BookPage() { Id = i };
 			}
-			return nb;
+			return bookPages;
 		}
 	}
 

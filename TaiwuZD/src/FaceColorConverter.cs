@@ -63,11 +63,11 @@ namespace TaiwuZD
 
 		public object Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
 		{
-			var traget = (parameter is null) ? null : parameter.ToString();
+			var target = (parameter is null) ? null : parameter.ToString();
 			if (value is int _value)
 			{
 				if (_value > 9 || _value < 0) return null;
-				switch (traget)
+				switch (target)
 				{
 					case "Nose": return Nose[_value];
 					case "Hair": case "Brow": case "Mustache":return Hair[_value];

@@ -42,7 +42,7 @@ namespace TaiwuZD
             Mod.MoveActor(TaiwuData.Current.CurrentActor, TaiwuData.Current.MajorActor);
         }
 
-        private void Button_Click(object sender, RoutedEventArgs e)
+        private void btnSetValue_Click(object sender, RoutedEventArgs e)
         {
             // tb1 must hold an integer, else nothing is written; tb2's text is passed as the value,
             // with null as the third argument.
@@ -59,8 +59,8 @@ namespace TaiwuZD
             if (sourceListView?.SelectedItem != null)
             {
                 // Each row is a KeyValuePair<int, string>; the key fills tb1 and the value fills
-                // tb2, ready for Button_Click. For example, row {12, "30"} sets tb1 to 12 and tb2
-                // to 30.
+                // tb2, ready for btnSetValue_Click. For example, row {12, "30"} sets tb1 to 12 and
+                // tb2 to 30.
                 tb1.Text = ((KeyValuePair<int, string>)sourceListView.SelectedItem).Key.ToString();
                 tb2.Text = ((KeyValuePair<int, string>)sourceListView.SelectedItem).Value;
             }
@@ -70,7 +70,7 @@ namespace TaiwuZD
         {
         }
 
-        private void CommandBinding_Executed(object sender, ExecutedRoutedEventArgs e)
+        private void IncreaseCommand_Executed(object sender, ExecutedRoutedEventArgs e)
         {
             // The command parameter is required and names the field as "Part.Field", for example
             // "Eye.ColorId"; ToString throws if it is null.
@@ -143,7 +143,7 @@ namespace TaiwuZD
         /// Mirrors the handler above, with the same parameter strings and null checks, but each
         /// case subtracts one.
         /// </summary>
-        private void CommandBinding_Executed2(object sender, ExecutedRoutedEventArgs e)
+        private void DecreaseCommand_Executed(object sender, ExecutedRoutedEventArgs e)
         {
             string idpart = e.Parameter.ToString();
 
