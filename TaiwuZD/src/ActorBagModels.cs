@@ -34,9 +34,9 @@ namespace TaiwuZD
 	{
 		public object Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
 		{
-			if (value is int _int)
+			if (value is int code)
 			{
-				return Taiwu.Assets.GameAssets.TwItemTypes.TypesData[0][_int];
+				return Taiwu.Assets.GameAssets.TwItemTypes.TypesData[0][code];
 			}
 			else return value;
 		}
@@ -50,9 +50,9 @@ namespace TaiwuZD
 	{
 		public object Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
 		{
-			if (value is int _int)
+			if (value is int code)
 			{
-				return Taiwu.Assets.GameAssets.TwItemTypes.TypesData[1][_int];
+				return Taiwu.Assets.GameAssets.TwItemTypes.TypesData[1][code];
 			}
 			else return value;
 		}
@@ -66,9 +66,9 @@ namespace TaiwuZD
 	{
 		public object Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
 		{
-			if (value is int _int)
+			if (value is int code)
 			{
-				return Taiwu.Assets.GameAssets.TwItemTypes.TypesData[2][_int];
+				return Taiwu.Assets.GameAssets.TwItemTypes.TypesData[2][code];
 			}
 			else return value;
 		}
@@ -82,10 +82,10 @@ namespace TaiwuZD
 	{
 		public object Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
 		{
-			if (value is int _int)
+			if (value is int code)
 			{
 				return Taiwu.Assets.GameAssets.TwItemTypes.All
-							.Where(x => x[0] == (int)value)
+							.Where(x => x[0] == code)
 							.Select(x => x[1])
 							.Distinct()
 							.ToArray();
@@ -130,9 +130,9 @@ namespace TaiwuZD
 	{
 		public object Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
 		{
-			if (value is int _int)
+			if (value is int code)
 			{
-				return (int)value == 0 ? System.Windows.Visibility.Collapsed : System.Windows.Visibility.Visible;
+				return code == 0 ? System.Windows.Visibility.Collapsed : System.Windows.Visibility.Visible;
 			}
 			else return value;
 		}

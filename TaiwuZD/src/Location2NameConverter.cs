@@ -19,11 +19,11 @@ namespace TaiwuZD
     {
         public object Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
-            if (value is Location)
+            if (value is Location location)
             {
                 // Only PartId is used; the row's first string is the name, and a part id absent
                 // from the table gives an empty string.
-                int partid = ((Location)value).PartId;
+                int partid = location.PartId;
                 return TaiwuAssets.GetAssets(TaiwuAssets.Names.PartWorldMap).ContainsKey(partid) ? TaiwuAssets.GetAssets(TaiwuAssets.Names.PartWorldMap)[partid][0] : string.Empty;
             }
             else return value;
@@ -45,11 +45,11 @@ namespace TaiwuZD
         {
             // Both entries must be boxed ints; anything else, such as an unset binding value,
             // gives an empty string.
-            if (values[0] is int && values[1] is int)
+            if (values[0] is int partId && values[1] is int placeId)
             {
                 // Returns the name of the first gang whose PartId and PlaceId both match, or null
                 // when none matches or AllGangs is null.
-                return TaiwuData.Current.AllGangs?.FirstOrDefault(x => x.PartId == (int)values[0] && x.PlaceId == (int)values[1])?.Name;
+                return TaiwuData.Current.AllGangs?.FirstOrDefault(x => x.PartId == partId && x.PlaceId == placeId)?.Name;
 
             }
             else return string.Empty;
@@ -57,10 +57,10 @@ namespace TaiwuZD
 
         public object Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
-            if (!(value is Location)) return value;
+            if (!(value is Location location)) return value;
             // Matching relies on Location's == operator; with no match the result is null rather
             // than an empty string.
-            return TaiwuData.Current.AllGangs?.FirstOrDefault(x => x.Location == (Location)value)?.Name;
+            return TaiwuData.Current.AllGangs?.FirstOrDefault(x => x.Location == location)?.Name;
         }
 
         public object[] ConvertBack(object value, Type[] targetTypes, object parameter, System.Globalization.CultureInfo culture)
@@ -80,7 +80,7 @@ namespace TaiwuZD
         {
 
             // Non-Location values are returned as they are.
-            if (value is Location) return ((Location)value).PlaceId;
+            if (value is Location location) return location.PlaceId;
             else return value;
         }
 
@@ -96,9 +96,9 @@ namespace TaiwuZD
             // Levels 1 to 9 map to the resources BrushL1 to BrushL9, so 4 gives BrushL4; any other
             // int, or a non-int, gives black. A resource that is not a SolidColorBrush comes back
             // as null through the as-cast.
-            if (value is int)
+            if (value is int level)
             {
-                switch ((int)value)
+                switch (level)
                 {
                     case 1: return Application.Current.Resources["BrushL1"] as System.Windows.Media.SolidColorBrush;
                     case 2: return Application.Current.Resources["BrushL2"] as System.Windows.Media.SolidColorBrush;

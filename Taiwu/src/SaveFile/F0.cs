@@ -346,7 +346,7 @@ namespace Taiwu.SaveFile
             var bw = new BinaryWriter(stream);
             // The header is a 4-byte int and a 2-byte ushort, six bytes that Load skips by
             // position.
-            bw.Write((int)1095005023);
+            bw.Write(1095005023);
             bw.Write((ushort)16724);
             // The version goes at offset 6; Load accepts only 1 here and passes the reader to
             // LoadV1.

@@ -30,7 +30,7 @@ namespace Taiwu.SaveFile
             var bw = new BinaryWriter(stream);
             // These header values differ from the main world file's, but Load here checks only the
             // version, not them.
-            bw.Write((int)1766613343);
+            bw.Write(1766613343);
             bw.Write((ushort)26213);
             bw.Write((ushort)1);
             bw.Write(SaveHelper.Save(_actorLife));
