@@ -242,8 +242,7 @@ namespace Taiwu
                         // Add below has a list to write to.
                         dt.Add(location.PlaceId, new List<int>());
                     }
-                    var lt = dt[location.PlaceId];
-                    lt.Add(actor.Id);
+                    dt[location.PlaceId].Add(actor.Id);
                 }
 
                 actor.Location = location;
@@ -343,8 +342,7 @@ namespace Taiwu
             {
                 return true;
             }
-            var injurys = mSF.SF0._actorInjuryData[actor.Id];
-            injurys.Clear();
+            mSF.SF0._actorInjuryData[actor.Id].Clear();
             // Health becomes MaxHealth minus Age; for example MaxHealth 120 and Age 30 give 90.
             actor.Health = actor.MaxHealth - actor.Age;
             return true;
@@ -431,10 +429,9 @@ namespace Taiwu
                     Logger.Write("OpenYz", "SF0无效");
                     return false;
                 }
-                var bwds = mSF.SF0._baseWorldData;
                 var worldDatas = mSF.SF4.NewWorldDate;
 
-                foreach (var kvp in bwds)
+                foreach (var kvp in mSF.SF0._baseWorldData)
                 {
                     foreach (var kvpt in kvp.Value)
                     {
@@ -847,8 +844,7 @@ namespace Taiwu
                 {
                     try
                     {
-                        var dt = mSF.SF0._manpowerHomeUpList[mData.HomeLocation.PartId][mData.HomeLocation.PlaceId];
-                        dt.Remove(place);
+                        mSF.SF0._manpowerHomeUpList[mData.HomeLocation.PartId][mData.HomeLocation.PlaceId].Remove(place);
                     }
                     catch (Exception x)
                     {
@@ -859,8 +855,7 @@ namespace Taiwu
                 {
                     try
                     {
-                        var dt = mSF.SF0._actorsWorkingData[mData.HomeLocation.PartId][mData.HomeLocation.PlaceId];
-                        dt.Remove(place);
+                        mSF.SF0._actorsWorkingData[mData.HomeLocation.PartId][mData.HomeLocation.PlaceId].Remove(place);
                     }
                     catch (Exception x)
                     {
@@ -873,8 +868,7 @@ namespace Taiwu
                 // Both value 0 and value 1 are set to zero, and the model slot is replaced with a
                 // Building of id 0 built on the same array.
                 build[place][0] = build[place][1] = 0;
-                var buildingnew = new Building(0, build[place]);
-                if (mData.HomeBuildingMap.Count > place) mData.HomeBuildingMap[place] = buildingnew;
+                if (mData.HomeBuildingMap.Count > place) mData.HomeBuildingMap[place] = new Building(0, build[place]);
                 return true;
             }
             catch (Exception x)
@@ -901,8 +895,7 @@ namespace Taiwu
                 {
                     try
                     {
-                        var dt = mSF.SF0._manpowerHomeUpList[mData.HomeLocation.PartId][mData.HomeLocation.PlaceId];
-                        dt.Remove(place);
+                        mSF.SF0._manpowerHomeUpList[mData.HomeLocation.PartId][mData.HomeLocation.PlaceId].Remove(place);
                     }
                     catch (Exception x)
                     {
@@ -913,8 +906,7 @@ namespace Taiwu
                 {
                     try
                     {
-                        var dt = mSF.SF0._actorsWorkingData[mData.HomeLocation.PartId][mData.HomeLocation.PlaceId];
-                        dt.Remove(place);
+                        mSF.SF0._actorsWorkingData[mData.HomeLocation.PartId][mData.HomeLocation.PlaceId].Remove(place);
                     }
                     catch (Exception x)
                     {
@@ -926,10 +918,9 @@ namespace Taiwu
                 var build = mSF.SF2._homeBuildingsData[mData.HomeLocation.PartId][mData.HomeLocation.PlaceId];
 
                 build[place][0] = buildingWrapper.Id;
-                var buildingnew = new Building(buildingWrapper.Id, build[place]);
                 // The model slot is replaced so HomeBuildingMap matches the save array that was
                 // just written.
-                mData.HomeBuildingMap[place] = buildingnew;
+                mData.HomeBuildingMap[place] = new Building(buildingWrapper.Id, build[place]);
                 return true;
             }
             catch (Exception x)

@@ -28,10 +28,9 @@ namespace TaiwuZD
 			InitializeComponent();
 			this.ItemTemplateSource = this.FindResource("ItemTemplateSource") as CollectionViewSource;
 			this.OwnedItemsSource = this.FindResource("OwnedItemsSource") as CollectionViewSource;
-			var itemPowerSource = this.FindResource("ItemPowerSource") as CollectionViewSource;
 			this.OwnedItemsSource.Filter += OwnedItemSource_Filter;
 			this.ItemTemplateSource.Filter += ItemTemplateSource_Filter;
-			itemPowerSource.Filter += ItemPowerSource_Filter;
+			(this.FindResource("ItemPowerSource") as CollectionViewSource).Filter += ItemPowerSource_Filter;
 		}
 
 		private void ItemPowerSource_Filter(object sender, FilterEventArgs e)
@@ -136,8 +135,7 @@ namespace TaiwuZD
 
 		private void AddItem_Executed(object sender, ExecutedRoutedEventArgs e)
 		{
-			var item = lvItemToAdd.SelectedItem as ItemWrapper;
-			Mod.AddGoods(TaiwuData.Current.CurrentActor, item, AddGoodsInfo);
+			Mod.AddGoods(TaiwuData.Current.CurrentActor, lvItemToAdd.SelectedItem as ItemWrapper, AddGoodsInfo);
 		}
 		private void RemoveItem_CanExecute(object sender, CanExecuteRoutedEventArgs e)
 		{

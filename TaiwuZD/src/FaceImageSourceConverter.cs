@@ -43,7 +43,6 @@ namespace TaiwuZD
             // The cache is indexed by gIndex, then part number, then sheet number.
             if (GameAssets.FaceCache == null || !GameAssets.FaceCache.ContainsKey(gIndex)
                 || !GameAssets.FaceCache[gIndex].ContainsKey(partInt)) return null;
-            string path = @"Face\";
             switch (partInt)
             {
                 case (int)SearchType.Pupil:

@@ -123,10 +123,9 @@ namespace TaiwuZD
         /// </summary>
         private void ForgetGongFaCommand_Executed(object sender, System.Windows.Input.ExecutedRoutedEventArgs e)
         {
-            IEnumerable<GongFaReal> realList = this.lvGongFaOwned.SelectedItems.Cast<GongFaReal>();
             // ToArray copies the selection first, so the loop does not enumerate SelectedItems if
             // Mod.Forget changes the list they are bound to.
-            foreach (GongFaReal gf in realList.ToArray())
+            foreach (GongFaReal gf in this.lvGongFaOwned.SelectedItems.Cast<GongFaReal>().ToArray())
             {
                 Mod.Forget(TaiwuData.Current.CurrentActor, gf);
             }

@@ -158,8 +158,7 @@ namespace Taiwu.Assets
             var dir = new DirectoryInfo(datadir);
             if (!dir.Exists) return;
             var subdir = dir.CreateSubdirectory("Data");
-            var assetTypes = typeof(Names);
-            var assetItems = assetTypes.GetProperties();
+            var assetItems = typeof(Names).GetProperties();
             var files = subdir.GetFiles("*.txt", SearchOption.AllDirectories);
 
             foreach (var item in files)
@@ -177,8 +176,7 @@ namespace Taiwu.Assets
 
                 // Rows merge into the stored table when that name was dumped. Otherwise GetAssets
                 // hands back a fresh dictionary that is not added to the store.
-                var asset = GetAssets(match.Name);
-                LoadFile(item.FullName, asset);
+                LoadFile(item.FullName, GetAssets(match.Name));
             }
         }
 
@@ -193,8 +191,7 @@ namespace Taiwu.Assets
             if (!dir.Exists) return;
             var subdir = new DirectoryInfo(Path.Combine(dir.Parent.FullName, "Data"));
             if (!subdir.Exists) return;
-            var assetTypes = typeof(Names);
-            var assetItems = assetTypes.GetProperties();
+            var assetItems = typeof(Names).GetProperties();
             var files = subdir.GetFiles("*.txt", SearchOption.AllDirectories);
 
             foreach (var item in files)
@@ -205,8 +202,7 @@ namespace Taiwu.Assets
                     continue;
                 }
 
-                var asset = GetAssets(match.Name);
-                LoadFile(item.FullName, asset);
+                LoadFile(item.FullName, GetAssets(match.Name));
             }
         }
 

@@ -226,16 +226,13 @@ namespace Taiwu.Class
                 // null when the item has no row.
                 if (_OwnItems.Count == 0 && myGoodsData != null)
                 {
-                    var giv = this.myGoodsData;
-                    var dic = this.allItemsData;
-                    foreach (var kv in giv)
+                    foreach (var kv in myGoodsData)
                     {
                         // Keys 0 to 2 are skipped and never become Goods.
                         if (kv.Key < 3) continue;
                         Dictionary<int, string> it = null;
-                        if (dic.ContainsKey(kv.Key)) it = dic[kv.Key];
-                        var g = new Goods(kv.Key, giv, it);
-                        _OwnItems.Add(g);
+                        if (allItemsData.ContainsKey(kv.Key)) it = allItemsData[kv.Key];
+                        _OwnItems.Add(new Goods(kv.Key, myGoodsData, it));
                     }
                 }
                 return _OwnItems;
@@ -252,8 +249,7 @@ namespace Taiwu.Class
             {
                 if (_OwnedGongFas.Count == 0 && myGongFaData != null)
                 {
-                    var af = this.myGongFaData;
-                    foreach (var item in af)
+                    foreach (var item in myGongFaData)
                     {
                         var key = item.Key;
                         int[] page = null;
@@ -267,8 +263,7 @@ namespace Taiwu.Class
                             page = myGongFaBookPages[key];
                         }
 
-                        var GF = new GongFaReal(key, item.Value, page);
-                        _OwnedGongFas.Add(GF);
+                        _OwnedGongFas.Add(new GongFaReal(key, item.Value, page));
                     }
                 }
                 return _OwnedGongFas;
@@ -287,7 +282,6 @@ namespace Taiwu.Class
             {
                 if (_Socials.Count == 0)
                 {
-                    var sd = this.allActorSocialData;
                     {
                         // For each relation key in myActorLife and each record id under it, every
                         // actor id listed for that record in allActorSocialData becomes one
@@ -296,9 +290,9 @@ namespace Taiwu.Class
                         foreach (var rr in myActorLife)
                             foreach (var item in rr.Value)
                             {
-                                if (sd.ContainsKey(item))
+                                if (allActorSocialData.ContainsKey(item))
                                 {
-                                    foreach (var ss in sd[item])
+                                    foreach (var ss in allActorSocialData[item])
                                     {
                                         if (Id == ss)
                                             // 自己本来就是this的链接字号
