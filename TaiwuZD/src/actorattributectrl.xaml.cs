@@ -1,9 +1,9 @@
 /*
  * Handles editing of the chosen character's raw attributes and appearance parts, and moving that
  * character onto the main one. Picking a row in any of its key/value list views copies the key and
- * value into tb1 and tb2, and the set button writes them back through the actor's SetValue. Two
- * command handlers take a "Part.Field" string parameter and step the matching appearance field up
- * or down by one. Every edit acts on whatever TaiwuData.Current.CurrentActor is at the moment of
+ * value into tbKey and tbValue, and the set button writes them back through the actor's SetValue.
+ * Two command handlers take a "Part.Field" string parameter and step the matching appearance field
+ * up or down by one. Every edit acts on whatever TaiwuData.Current.CurrentActor is at the moment of
  * the click.
  */
 namespace TaiwuZD
@@ -44,10 +44,10 @@ namespace TaiwuZD
 
         private void btnSetValue_Click(object sender, RoutedEventArgs e)
         {
-            // tb1 must hold an integer, else nothing is written; tb2's text is passed as the value,
-            // with null as the third argument.
-            if (int.TryParse(tb1.Text, out int key))
-                TaiwuData.Current.CurrentActor.SetValue(key, tb2.Text, null);
+            // tbKey must hold an integer, else nothing is written; tbValue's text is passed as the
+            // value, with null as the third argument.
+            if (int.TryParse(tbKey.Text, out int key))
+                TaiwuData.Current.CurrentActor.SetValue(key, tbValue.Text, null);
         }
 
         private void ListView_SelectionChanged(object sender, SelectionChangedEventArgs e)
@@ -58,11 +58,11 @@ namespace TaiwuZD
             ListView sourceListView = e.Source as ListView;
             if (sourceListView?.SelectedItem != null)
             {
-                // Each row is a KeyValuePair<int, string>; the key fills tb1 and the value fills
-                // tb2, ready for btnSetValue_Click. For example, row {12, "30"} sets tb1 to 12 and
-                // tb2 to 30.
-                tb1.Text = ((KeyValuePair<int, string>)sourceListView.SelectedItem).Key.ToString();
-                tb2.Text = ((KeyValuePair<int, string>)sourceListView.SelectedItem).Value;
+                // Each row is a KeyValuePair<int, string>; the key fills tbKey and the value fills
+                // tbValue, ready for btnSetValue_Click. For example, row {12, "30"} sets tbKey to
+                // 12 and tbValue to 30.
+                tbKey.Text = ((KeyValuePair<int, string>)sourceListView.SelectedItem).Key.ToString();
+                tbValue.Text = ((KeyValuePair<int, string>)sourceListView.SelectedItem).Value;
             }
         }
 

@@ -136,7 +136,7 @@ namespace TaiwuZD
         /// </summary>
         private void LearnGongFaCommand_CanExecute(object sender, System.Windows.Input.CanExecuteRoutedEventArgs e)
         {
-            e.CanExecute = Global.Inst.IsSFLoaded && this.lvGongFaGallay?.SelectedItem != null;
+            e.CanExecute = Global.Inst.IsSFLoaded && this.lvGongFaGallery?.SelectedItem != null;
 
         }
 
@@ -145,8 +145,8 @@ namespace TaiwuZD
         /// </summary>
         private void LearnGongFaCommand_Executed(object sender, System.Windows.Input.ExecutedRoutedEventArgs e)
         {
-            if (this.lvGongFaGallay.SelectedIndex == -1) return;
-            foreach (GongFaWrapper gf in this.lvGongFaGallay.SelectedItems)
+            if (this.lvGongFaGallery.SelectedIndex == -1) return;
+            foreach (GongFaWrapper gf in this.lvGongFaGallery.SelectedItems)
             {
                 // Entries whose Id the character already owns are skipped, so learning never adds
                 // a second copy of an art.
@@ -166,7 +166,7 @@ namespace TaiwuZD
                 Mod.Learn(TaiwuData.Current.CurrentActor, gfReal);
             }
             // Clearing the selection also disables the learn command until the user selects again.
-            this.lvGongFaGallay.SelectedItems.Clear();
+            this.lvGongFaGallery.SelectedItems.Clear();
         }
     }
 }
