@@ -50,19 +50,19 @@ namespace Taiwu
         {
             if (!IsAvaliable) return;
 
-            var asks = mSF.SF0._actorSkills;
+            var actorSkills = mSF.SF0._actorSkills;
             // An already-known skill returns here, so its book pages and MajorActorSkills are left
             // untouched.
-            if (asks.ContainsKey(gf.Id)) return;
-            asks.Add(gf.Id, gf.LearnData);
+            if (actorSkills.ContainsKey(gf.Id)) return;
+            actorSkills.Add(gf.Id, gf.LearnData);
 
-            var bps = mSF.SF0._skillBookPages;
+            var bookPages = mSF.SF0._skillBookPages;
             // Book pages are overwritten when an entry exists, so a stale entry from an earlier
             // Forget is replaced by this skill's BooksReaded.
-            if (bps.ContainsKey(gf.Id))
-                bps[gf.Id] = gf.BooksReaded;
+            if (bookPages.ContainsKey(gf.Id))
+                bookPages[gf.Id] = gf.BooksReaded;
             else
-                bps.Add(gf.Id, gf.BooksReaded);
+                bookPages.Add(gf.Id, gf.BooksReaded);
 
             mData.MajorActorSkills.Add(gf);
             Logger.Write($"Learn Skill:{gf.Name}", " 成功");
@@ -76,15 +76,15 @@ namespace Taiwu
         {
             if (!IsAvaliable) return;
 
-            var asks = mSF.SF0._actorSkills;
-            if (asks.ContainsKey(gf.Id))
+            var actorSkills = mSF.SF0._actorSkills;
+            if (actorSkills.ContainsKey(gf.Id))
             {
-                asks.Remove(gf.Id);
-                var bps = mSF.SF0._skillBookPages;
+                actorSkills.Remove(gf.Id);
+                var bookPages = mSF.SF0._skillBookPages;
                 // Pages are reset to ten zeros only when an entry already exists; no new entry is
                 // added here.
-                if (bps.ContainsKey(gf.Id))
-                    bps[gf.Id] = new int[10];
+                if (bookPages.ContainsKey(gf.Id))
+                    bookPages[gf.Id] = new int[10];
             }
 
             mData.MajorActorSkills.Remove(gf);
@@ -288,8 +288,8 @@ namespace Taiwu
                 mSF.SF0._actorGongFas.Add(actor.Id, new SortedDictionary<int, int[]>());
             }
 
-            var asks = mSF.SF0._actorGongFas[actor.Id];
-            if (asks.ContainsKey(gf.Id))
+            var gongFas = mSF.SF0._actorGongFas[actor.Id];
+            if (gongFas.ContainsKey(gf.Id))
             {
                 Logger.Write($"LearnGongfa,Actor[{actor.Name}]({actor.Id}):{gf.Name}", "已学会，不用再学习");
                 // Already known counts as success, so callers see true and no duplicate reaches
@@ -300,7 +300,7 @@ namespace Taiwu
             // as Actor.OwnedGongFas reads them. That list is read first, since an empty one is
             // built from the table on reading.
             var owned = actor.OwnedGongFas;
-            asks.Add(gf.Id, gf.LearnData);
+            gongFas.Add(gf.Id, gf.LearnData);
             if (actor.IsMajor)
             {
                 if (mSF.SF0._gongFaBookPages == null)
@@ -396,10 +396,10 @@ namespace Taiwu
             {
                 var ds = kvp.Value;
                 // Keys from 0 up to, but not including, the largest key are filled with 1.
-                // Example: keys {0, 3, 5} give cc = 5, so 1, 2 and 4 are added and 5 keeps its own
-                // value.
-                var cc = ds.Keys.Max();
-                for (var i = 0; i < cc; i++)
+                // Example: keys {0, 3, 5} give maxKey = 5, so 1, 2 and 4 are added and 5 keeps its
+                // own value.
+                var maxKey = ds.Keys.Max();
+                for (var i = 0; i < maxKey; i++)
                 {
                     if (!ds.ContainsKey(i))
                         ds.Add(i, 1);
@@ -492,10 +492,10 @@ namespace Taiwu
             if (mSF.SF0._actorGongFas[actor.Id] == null)
                 mSF.SF0._actorGongFas[actor.Id] = new SortedDictionary<int, int[]>();
 
-            var asks = mSF.SF0._actorGongFas[actor.Id];
-            if (asks.ContainsKey(gf.Id))
+            var gongFas = mSF.SF0._actorGongFas[actor.Id];
+            if (gongFas.ContainsKey(gf.Id))
             {
-                asks.Remove(gf.Id);
+                gongFas.Remove(gf.Id);
                 // For the main character the art's book pages are set to ten zeros, and an entry
                 // is created if none existed. This differs from Forget(SkillReal), which only
                 // resets existing entries.
@@ -618,22 +618,22 @@ namespace Taiwu
                     var crickets = TaiwuAssets.GetAssets(TaiwuAssets.Names.Cricket);
                     // Candidate crickets are those whose value 1 equals the requested level.
                     // Sorting by random numbers and taking First picks one of them at random.
-                    var stds = crickets.Where(x => x.Value.GetInt(1) == info.CricketLevl).ToArray();
+                    var candidates = crickets.Where(x => x.Value.GetInt(1) == info.CricketLevl).ToArray();
                     var rand = new Random();
-                    if (stds.Length != 0)
+                    if (candidates.Length != 0)
                     {
-                        var std = (from x in stds
-                                   orderby rand.Next()
-                                   select x).First();
+                        var pick = (from x in candidates
+                                    orderby rand.Next()
+                                    select x).First();
                         // Secondary candidates need a higher value 2 than the chosen cricket and a
                         // key above 200. If any exist, a random one goes to 2002 and the first
                         // pick moves to 2003; if none exist, the first pick goes to 2002 alone.
                         var subs = from x in crickets
-                                   where x.Value.GetInt(2) > std.Value.GetInt(2) && x.Key > 200
+                                   where x.Value.GetInt(2) > pick.Value.GetInt(2) && x.Key > 200
                                    select x;
 
                         if (subs.Count() == 0)
-                            isaveInfo[2002] = std.Key.ToString();
+                            isaveInfo[2002] = pick.Key.ToString();
                         else
                         {
                             var sub = (from x in subs
@@ -641,7 +641,7 @@ namespace Taiwu
                                        select x).First();
 
                             isaveInfo[2002] = sub.Key.ToString();
-                            isaveInfo[2003] = std.Key.ToString();
+                            isaveInfo[2003] = pick.Key.ToString();
                         }
                         // Random.Next(6, 24) excludes the upper bound, so keys 902 and 901 both
                         // get a value from 6 to 23.
